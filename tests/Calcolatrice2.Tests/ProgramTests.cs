@@ -115,7 +115,7 @@ namespace Calcolatrice2
         {
             var (lines, exitCode) = Run("2\n1\n+\n1\n", "c", "2\n6\n/\n3\n", "q");
 
-            Assert.Equal(2, lines.Count(line => line == CountQuestion));
+            Assert.Equal(CountQuestion, lines[lines.IndexOf(LastKeyQuestion) + 1]);
             Assert.Equal(new[] { "1 + 1 = 2", "6 / 3 = 2" }, lines.Where(line => line.Contains(" = ")));
             Assert.Equal(LastKeyQuestion, lines.Last());
             Assert.Equal(0, exitCode);
