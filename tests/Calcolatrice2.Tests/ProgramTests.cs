@@ -46,7 +46,9 @@ namespace Calcolatrice2
                     process.StandardInput.Write(step);
                     process.StandardInput.Flush();
                 }
-                Assert.True(process.WaitForExit(Limit), "the program did not end:\n" + output);
+                bool ended = process.WaitForExit(Limit);
+                lock (output)
+                    Assert.True(ended, "the program did not end:\n" + output);
                 process.WaitForExit();
             }
             finally
@@ -72,8 +74,8 @@ namespace Calcolatrice2
                 {
                     if (Regex.Matches(output.ToString(), Regex.Escape(text)).Count >= times)
                         return;
+                    Assert.True(clock.Elapsed < Limit, $"\"{text}\" was not printed:\n{output}");
                 }
-                Assert.True(clock.Elapsed < Limit, $"\"{text}\" was not printed:\n{output}");
                 Thread.Sleep(50);
             }
         }
