@@ -70,12 +70,13 @@ namespace Calcolatrice2
             var clock = Stopwatch.StartNew();
             while (true)
             {
+                string printed;
                 lock (output)
-                {
-                    if (Regex.Matches(output.ToString(), Regex.Escape(text)).Count >= times)
-                        return;
-                    Assert.True(clock.Elapsed < Limit, $"\"{text}\" was not printed:\n{output}");
-                }
+                    printed = output.ToString();
+                if (Regex.Matches(printed, Regex.Escape(text)).Count >= times)
+                    return;
+                if (clock.Elapsed >= Limit)
+                    Assert.Fail($"\"{text}\" was not printed:\n{printed}");
                 Thread.Sleep(50);
             }
         }
