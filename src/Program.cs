@@ -11,7 +11,7 @@ namespace Calcolatrice2
         {
             // risultato needs a starting value because the compiler cannot prove the switch
             // assigns it, even though the operator check admits only the four cased symbols.
-            double risultato = 0, risultato12;
+            double risultato = 0, risultatoPrecedente;
             double numero1, numero2;
             Console.WriteLine("Benvenuti nella versione 2 della calcolatrice");
         // Every restart jumps back here, including the "c" choice at the end, so each label below
@@ -83,9 +83,9 @@ namespace Calcolatrice2
                     break;
             }
             Console.WriteLine($"{numero1} {operatore} {numero2} = {risultato}");
-            // risultato12 holds the result before each later step, so the printed line shows the
-            // left operand that step actually used, e.g. "5 * 4 = 20".
-            risultato12 = risultato;
+            // risultatoPrecedente holds the result before each later step, so the printed line
+            // shows the left operand that step actually used, e.g. "5 * 4 = 20".
+            risultatoPrecedente = risultato;
             // Each block runs only when the chosen count reaches it, so with numeri = 3 the fourth
             // and fifth steps are skipped.
             if (numeri >= 3)
@@ -122,8 +122,8 @@ namespace Calcolatrice2
                         risultato = risultato / numero1;
                         break;
                 }
-                Console.WriteLine($"{risultato12} {operatore} {numero1} = {risultato}");
-                risultato12 = risultato;
+                Console.WriteLine($"{risultatoPrecedente} {operatore} {numero1} = {risultato}");
+                risultatoPrecedente = risultato;
             }
             if (numeri >= 4)
             {
@@ -157,8 +157,8 @@ namespace Calcolatrice2
                         risultato = risultato / numero1;
                         break;
                 }
-                Console.WriteLine($"{risultato12} {operatore} {numero1} = {risultato}");
-                risultato12 = risultato;
+                Console.WriteLine($"{risultatoPrecedente} {operatore} {numero1} = {risultato}");
+                risultatoPrecedente = risultato;
             }
             if (numeri >= 5)
             {
@@ -192,8 +192,8 @@ namespace Calcolatrice2
                         risultato = risultato / numero1;
                         break;
                 }
-                Console.WriteLine($"{risultato12} {operatore} {numero1} = {risultato}");
-                risultato12 = risultato;
+                Console.WriteLine($"{risultatoPrecedente} {operatore} {numero1} = {risultato}");
+                risultatoPrecedente = risultato;
             }
             Console.WriteLine("Premere \"c\" per riutilizzare la calcolatrice\nPremere un altro tasto per chiudere il programma");
             // The key is read without echo; only lowercase 'c' restarts, and any other key ends
